@@ -40,8 +40,8 @@ public class GeneratorLevel : MonoBehaviour {
     }
 
     System.Collections.IEnumerator WaitForLoadSaves() {
-        // Waits while both are still null. Either one being set lets the loading go ahead.
-        while ((GeneratorLevel.GetInstance().current_user_skin == null) && (SaveGameManager.s_SaveGameManager== null)) {
+        // Waits while either is still null, so the blocks are loaded with the saved segments.
+        while ((GeneratorLevel.GetInstance().current_user_skin == null) || (SaveGameManager.s_SaveGameManager== null)) {
             yield return new WaitForSeconds(0.1f);
         }
 
