@@ -82,7 +82,9 @@ public class GameOverGUI : MonoBehaviour {
         if (GameCore.GetInstance().progress_open_block == 100 || Time.realtimeSinceStartup - lasctClickTimer < 0.5f) {
             return;
         }
-        
+
+        GoogleAdMobManager.GetInstance().ShowRewardAds();
+        lasctClickTimer = Time.realtimeSinceStartup;
     }
     public void MapOpenVideoRecive() {
         if (GameCore.GetInstance().progress_open_block == 100) {

@@ -40,6 +40,7 @@ public class GoogleAdMobManager : MonoBehaviour {
 
     public void RewardCallback(object[] _data) {
         if (bool.Parse(_data[0].ToString())) {
+            GUIManager.GetInstance().gui_gameover.MapOpenVideoRecive();
         }
     }
 
