@@ -24,8 +24,10 @@ namespace UnityEngine {
         /// <summary>Set by Application.Quit.</summary>
         public static bool quit;
 
-        static List<MonoBehaviour> Live() =>
-            all.OfType<MonoBehaviour>().Where(b => !b.destroyed && !b.gameObject.asset && b.gameObject.activeInHierarchy).ToList();
+        /// <summary>In the scene, not destroyed, and active with its parents.</summary>
+        internal static bool Active(Component c) => !c.destroyed && !c.gameObject.asset && c.gameObject.activeInHierarchy;
+
+        static List<MonoBehaviour> Live() => all.OfType<MonoBehaviour>().Where(Active).ToList();
 
         /// <summary>One frame: Awake, then Start for behaviours new to the scene, Update, Invoke
         /// timers and coroutines.</summary>

@@ -59,7 +59,7 @@ namespace UnityEngine {
         /// origin, on a layer the mask lets through.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) {
             foreach (var c in Engine.all.OfType<Collider2D>()) {
-                if (!c.destroyed && !c.gameObject.asset && c.gameObject.activeInHierarchy && (layerMask & 1 << c.gameObject.layer) != 0 && c.OverlapPoint(origin)) {
+                if (Engine.Active(c) && (layerMask & 1 << c.gameObject.layer) != 0 && c.OverlapPoint(origin)) {
                     return new RaycastHit2D { collider = c };
                 }
             }
