@@ -117,10 +117,11 @@ public class GameCore : MonoBehaviour {
 
         progress_open_block_from_game = 25 - plus_score;
 
-        // A finished piece banks its credit into last_progress_open_block_from_game. Each piece
-        // after that costs 10 more ticks.
+        // A finished piece banks its credit into last_progress_open_block_from_game and leaves
+        // none in the live field. Each piece after that costs 10 more ticks.
         if (progress_pice_level <=0) {
             last_progress_open_block_from_game +=  progress_open_block_from_game;
+            progress_open_block_from_game = 0;
 
             complexity_pice_open+=10;
             progress_pice_level = 100 + complexity_pice_open;
