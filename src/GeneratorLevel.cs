@@ -80,6 +80,7 @@ public class GeneratorLevel : MonoBehaviour {
         ClearLevels();
         LevelBlock startLevelBlock = FindLevelBlock(_idBlockStart);
         startLevelBlock.SetPosBlock(0f);
+        current_level_block = startLevelBlock;
 
         LevelBlock newLevelBlock;
         List<int> listIgnoreId = new List<int>();

@@ -178,6 +178,9 @@ public class JobTests {
         Assert.Equal("", At(1.5f, 7f) + At(-1.5f, 7f));
         Assert.False(Gui.isGuiWindowOpen);
         Assert.True(Core.user_total_score > 0);
+        Do("touch 300 500", "wait 3.1", "move 0 500", "click no", "click restart");
+        DieOnStartBlock();
+        Assert.False(Gui.continue_window.activeSelf);
     }
 
     [Fact]
