@@ -31,7 +31,7 @@ public class GameOverGUI : MonoBehaviour {
 
     
 
-    float lasctClickTimer = 0f;
+    float lastClickTimer = 0f;
     
 
     
@@ -41,7 +41,7 @@ public class GameOverGUI : MonoBehaviour {
     public void MapOpenCristal() {
 
         // Clicks less than 0.5 s apart are ignored, and so are clicks once the map is full.
-        if (GameCore.GetInstance().progress_open_block == 100  || Time.realtimeSinceStartup - lasctClickTimer < 0.5f) {
+        if (GameCore.GetInstance().progress_open_block == 100  || Time.realtimeSinceStartup - lastClickTimer < 0.5f) {
             return;
         }
 
@@ -71,7 +71,7 @@ public class GameOverGUI : MonoBehaviour {
         
         StartCoroutine(AnimateOpenBlock());
 
-        lasctClickTimer = Time.realtimeSinceStartup;
+        lastClickTimer = Time.realtimeSinceStartup;
 
     }
 
@@ -79,12 +79,12 @@ public class GameOverGUI : MonoBehaviour {
 
     public void MapOpenVideo() {
 
-        if (GameCore.GetInstance().progress_open_block == 100 || Time.realtimeSinceStartup - lasctClickTimer < 0.5f) {
+        if (GameCore.GetInstance().progress_open_block == 100 || Time.realtimeSinceStartup - lastClickTimer < 0.5f) {
             return;
         }
 
         GoogleAdMobManager.GetInstance().ShowRewardAds();
-        lasctClickTimer = Time.realtimeSinceStartup;
+        lastClickTimer = Time.realtimeSinceStartup;
     }
     public void MapOpenVideoRecive() {
         if (GameCore.GetInstance().progress_open_block == 100) {
