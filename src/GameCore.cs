@@ -92,9 +92,9 @@ public class GameCore : MonoBehaviour {
         YManager.Create();
     }
 
-    public void SetScore(int _score, bool _isWidthGUI = false) {
+    public void SetScore(int _score, bool _isWithGUI = false) {
         user_score = _score;
-        if (_isWidthGUI && GUIManager.GetInstance()!= null) {
+        if (_isWithGUI && GUIManager.GetInstance()!= null) {
             GUIManager.GetInstance().gui_playgame.gui_play_score.text = user_score.ToString() + " m";
         }
         
@@ -105,7 +105,7 @@ public class GameCore : MonoBehaviour {
     /// down: with complexity 0 and the level at 60, perc = 60, plus_score = 15, credit = 10.
     /// </summary>
     public 
-    void AddScore(bool _isWidthGUI = false) {
+    void AddScore(bool _isWithGUI = false) {
         user_score++;
         user_total_score++;
         progress_pice_level--;
@@ -129,7 +129,7 @@ public class GameCore : MonoBehaviour {
         }
 
 
-        if (_isWidthGUI && GUIManager.GetInstance() != null) {
+        if (_isWithGUI && GUIManager.GetInstance() != null) {
             GUIManager.GetInstance().gui_playgame.gui_play_score.text = user_score.ToString() + " m";
         }
             
