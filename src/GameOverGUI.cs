@@ -175,7 +175,7 @@ public class GameOverGUI : MonoBehaviour {
         cristal_price_txt.text = GetActualPrice().ToString();
 
 
-        float val_map_perc = ((float)maska_tr.fillAmount *100f / 1f);
+        float val_map_perc = maska_tr.fillAmount * 100f;
 
         // Places the marker at the next quarter step: a fill of 1 gives 220 * 25 / 100 = 55.
         float new_pos_y = 220 * (100f - (val_map_perc - 25f))/100f;

@@ -34,7 +34,7 @@ public class GoogleAdMobManager : MonoBehaviour {
     public void ShowRewardAds() {
 
         // The result arrives through a SendMessage-style call to RewardCallback on this object.
-        YManager.RewardShow(base.gameObject, "RewardCallback", "rotate", "2");
+        YManager.RewardShow(gameObject, "RewardCallback", "rotate", "2");
         
     }
 
