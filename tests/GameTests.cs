@@ -5,9 +5,9 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The jobs, through the start's own scene, fingers, frames and buttons; then the rules
-/// they rest on.</summary>
-public class JobTests {
+/// <summary>What the game does, through the start's own scene, fingers, frames and buttons;
+/// then the rules it rests on.</summary>
+public class GameTests {
 
     static readonly StringWriter Out = new StringWriter();
     static GameCore Core => GameCore.GetInstance();
@@ -16,7 +16,7 @@ public class JobTests {
     static GameOverGUI Over => Gui.gui_gameover;
     static float CameraY => Camera.main.transform.position.y;
 
-    public JobTests() {
+    public GameTests() {
         PlayerPrefs.DeleteAll();
         Console.SetOut(Out);
     }
